@@ -1,0 +1,9 @@
+using UnityEngine.Events;
+
+/// <summary>
+/// A concrete subclass, because Unity serializes only non-generic UnityEvent types. It lets the
+/// purchase result be wired up in the Inspector.
+/// </summary>
+public class UnityStringEvent : UnityEvent<string>
+{
+}
