@@ -53,7 +53,7 @@ public class Spin : MonoBehaviour {
 					isSpin = true;
 					spin();
 				});
-				var check = BridgeController.instance.ShowRewardedAd(onFinish);
+				var check = BridgeController.instance.ShowRewardedAd(onFinish, null);
 				if (check) GameplayController.instance.watchVideoFinish();
 			}
 			else if (k == 2)

@@ -64,11 +64,12 @@ namespace LormeTix.Bridge
 
 
         /// <summary>
-        /// Only logs. No banner is requested, and onBannerLoaded is never invoked.
+        /// Asks the ad service for a banner. onBannerLoaded is never invoked.
         /// </summary>
         public void ShowBannerAd(UnityEvent onBannerLoaded)
         {
             Debug.Log("=====Banner Show success!=====");
+            LormeTix.Services.ServiceController.instance.Advertisement.ShowBanner();
         }
 
         /// <summary>

@@ -1,0 +1,10 @@
+public enum GiftData
+{
+    Level,
+    SpeedAttack,
+    PlusCoin,
+    Coin,
+    RatioCost,
+    Ice,
+    Boom
+}
