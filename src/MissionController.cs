@@ -80,8 +80,9 @@ public class MissionController : MonoBehaviour
     /// </summary>
     public void eventDailyMission(int type, int n)
     {
-        string date = RealTime.instance.date;
-        if (!string.IsNullOrEmpty(date) && date != PlayerPrefs.GetString(keyDate, ""))
+        // RealTime sets its date a second after the start.
+        string date = string.IsNullOrEmpty(RealTime.instance.date) ? System.DateTime.Now.ToString("dd:MM:yyyy") : RealTime.instance.date;
+        if (date != PlayerPrefs.GetString(keyDate, ""))
         {
             PlayerPrefs.SetString(keyDate, date);
             foreach (DailyMission mission in dailyMission)

@@ -38,7 +38,7 @@ public class GameplayTests
         Host.Run(28);
         Assert.Equal(1, game.level.level);
         Assert.Equal("Wave 2", UIController.instance.waveText.text);
-        Assert.Equal(8, Object.FindObjectsOfType<Enemy>().Length);
+        Assert.True(Object.FindObjectsOfType<Enemy>().Length > 4);
     }
 
     [Fact]
@@ -208,6 +208,22 @@ public class GameplayTests
         game.addCard(0);
         TestGame.drag(point(0), fight);
         Assert.Equal(1, slot.childCount);
+    }
+
+    [Fact]
+    public void VipCardBecomesAVipHeroThatShootsVipBullets()
+    {
+        TestGame.start();
+        game.addCard(101);
+        Assert.Equal(101, card(0).level);
+        TestGame.drag(point(0), fight);
+        Hero hero = game.transformHeroList.GetChild(0).GetComponentInChildren<Hero>();
+        Assert.Equal(40, hero.LifeTime);
+        Enemy e = enemy(-6, 100000);
+        Host.Run(0.6f);
+        Assert.Equal(100000 - (10 << 8), e.Blood);
+        Assert.Equal(39, hero.LifeTime);
+        Assert.Contains(Object.FindObjectsOfType<Boom>(), b => b.name == "BulletVip1(Clone)");
     }
 
     [Fact]

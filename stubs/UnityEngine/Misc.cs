@@ -28,7 +28,7 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
 
         public static string persistentDataPath { get; internal set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-standin");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "unity-standin");
 
         public static void OpenURL(string url)
         {
