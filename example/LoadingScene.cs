@@ -14,7 +14,7 @@ public static class LoadingScene
         GameObject loading = new GameObject("Loading");
         loading.AddComponent<Loading>();
         child(loading, "Background");
-        child(child(loading, "Bar"), "Fill").AddComponent<Image>();
+        child(child(loading, "Bar"), "Fill").AddComponent<Image>().fillAmount = 0;
 
         GameObject services = new GameObject("Services");
         services.AddComponent<BridgeController>();
