@@ -357,7 +357,7 @@ public class ShopController : MonoBehaviour
             else
             {
                 GameplayController.instance.changeCoin(200);
-                UIController.instance.setNotication("You get 2000 gold!", 3);
+                UIController.instance.setNotication("You get 200 gold!", 3);
                 SoundController.instance.turnOnMusic(8);
             }
         });

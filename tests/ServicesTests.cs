@@ -49,6 +49,7 @@ public class ServicesTests
         Assert.Equal("You get 15 diamond!", UIController.instance.noticationText.text);
         ShopController.instance.ads(1);
         Assert.Equal(coin + 200, GameplayController.instance.coin);
+        Assert.Equal("You get 200 gold!", UIController.instance.noticationText.text);
     }
 
     [Fact]
