@@ -189,13 +189,19 @@ public static class GameplayScene
             child(ui.timeItemPanel, "Item" + i);
         }
         ui.shopPanel = shop.shopPanel = child(u, "ShopPanel", 0, 0, false);
-        shop.heroPanel = child(ui.shopPanel, "HeroPanel");
+        // The shop's frame: title, the three tabs (1-3), then the hero (4), item (5) and diamond (6) pages.
+        GameObject shopFrame = child(ui.shopPanel, "Frame");
+        foreach (string name in new[] { "Title", "TabHero", "TabDiamond", "TabItem" })
+        {
+            child(shopFrame, name);
+        }
+        shop.heroPanel = child(child(shopFrame, "HeroPage"), "HeroPanel");
         GameObject list = child(shop.heroPanel, "List");
         for (int i = 0; i < 15; i++)
         {
             child(list, "Hero" + i);
         }
-        shop.itemPanel = child(ui.shopPanel, "ItemPanel");
+        shop.itemPanel = child(child(shopFrame, "ItemPage"), "ItemPanel");
         list = child(shop.itemPanel, "List");
         for (int i = 0; i < 11; i++)
         {
