@@ -135,9 +135,7 @@ namespace UnityEngine
 
         static void EndOfFrame()
         {
-            foreach (Object o in toDestroy.ToArray()) Kill(o);
-            toDestroy.Clear();
-            Purge();
+            DestroyPending();
             foreach (AsyncOperation op in loading.ToArray())
             {
                 if (++op.frames < 4)
@@ -156,6 +154,15 @@ namespace UnityEngine
                 pendingScene = null;
                 Load(name);
             }
+            // What the new scene's Awake destroyed (duplicate singletons) goes before its Start.
+            DestroyPending();
+        }
+
+        static void DestroyPending()
+        {
+            foreach (Object o in toDestroy.ToArray()) Kill(o);
+            toDestroy.Clear();
+            Purge();
         }
 
         internal static void LoadScene(string name)
