@@ -189,7 +189,8 @@ public static class GameplayScene
             child(ui.timeItemPanel, "Item" + i);
         }
         ui.shopPanel = shop.shopPanel = child(u, "ShopPanel", 0, 0, false);
-        // The shop's frame: title, the three tabs (1-3), then the hero (4), item (5) and diamond (6) pages.
+        // The shop's frame: title, the three tabs (1-3), then the hero (4), item (5) and diamond (6) pages;
+        // the shop opens on the hero page.
         GameObject shopFrame = child(ui.shopPanel, "Frame");
         foreach (string name in new[] { "Title", "TabHero", "TabDiamond", "TabItem" })
         {
@@ -201,12 +202,13 @@ public static class GameplayScene
         {
             child(list, "Hero" + i);
         }
-        shop.itemPanel = child(child(shopFrame, "ItemPage"), "ItemPanel");
+        shop.itemPanel = child(child(shopFrame, "ItemPage", 0, 0, false), "ItemPanel");
         list = child(shop.itemPanel, "List");
         for (int i = 0; i < 11; i++)
         {
             child(list, "Item" + i);
         }
+        child(shopFrame, "DiamondPage", 0, 0, false);
         shop.shopBuyPanel = child(u, "ShopBuyPanel", 0, 0, false);
         GameObject popup = child(shop.shopBuyPanel, "Popup");
         child(popup, "Title");

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -81,15 +82,18 @@ public static class Program
             return;
         }
         bool found = false;
-        foreach (MonoBehaviour component in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.gameObject == target))
+        // Where no component has METHOD, the GameObject's own public method (SetActive), as an OnClick can call.
+        foreach (object component in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c.gameObject == target).Append<object>(target))
         {
-            MethodInfo info = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1))
-                ?? component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == 1 && !m.GetParameters()[0].ParameterType.IsValueType);
+            if (component is GameObject && found) break;
+            // Parameters after the first are events, left empty as on a button.
+            MethodInfo[] methods = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | (component is GameObject ? 0 : BindingFlags.NonPublic))
+                .Where(m => m.Name == method && m.GetParameters().Skip(1).All(p => typeof(UnityEventBase).IsAssignableFrom(p.ParameterType))).ToArray();
+            MethodInfo info = methods.FirstOrDefault(m => m.GetParameters().Length == (arg == null ? 0 : 1))
+                ?? methods.FirstOrDefault(m => m.GetParameters().Length > 0 && (arg != null || !m.GetParameters()[0].ParameterType.IsValueType));
             if (info == null) continue;
             found = true;
-            object[] args = info.GetParameters().Select(p => convert(arg, p.ParameterType)).ToArray();
+            object[] args = info.GetParameters().Select((p, i) => convert(i == 0 ? arg : null, p.ParameterType)).ToArray();
             try
             {
                 info.Invoke(component, args);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's events (UnityEngine.Events): UnityEvent, UnityEvent<T>, UnityAction.
+// Stand-in for the Unity engine's events (UnityEngine.Events): UnityEventBase, UnityEvent, UnityEvent<T>, UnityAction.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -7,7 +7,11 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public class UnityEvent
+    public abstract class UnityEventBase
+    {
+    }
+
+    public class UnityEvent : UnityEventBase
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
@@ -19,7 +23,7 @@ namespace UnityEngine.Events
         }
     }
 
-    public class UnityEvent<T0>
+    public class UnityEvent<T0> : UnityEventBase
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
