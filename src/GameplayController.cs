@@ -297,11 +297,7 @@ public class GameplayController : MonoBehaviour
     private IEnumerator land(Transform item, GameObject target)
     {
         flying.Add(item);
-        item.GetComponent<CoinFlyEffect>().flys(target);
-        while (item.gameObject.activeSelf)
-        {
-            yield return null;
-        }
+        yield return item.GetComponent<CoinFlyEffect>().MoveOverSeconds(item.gameObject, target.transform.position, Random.Range(0.4f, 0.6f));
         item.localPosition = Vector3.zero;
         flying.Remove(item);
     }
@@ -323,8 +319,7 @@ public class GameplayController : MonoBehaviour
         string s;
         if (type == (int)GiftData.Level)
         {
-            addCard(levelBuy());
-            s = "You get a hero card!";
+            s = addCard(levelBuy()) ? "You get a hero card!" : UIController.instance.noticationText.text;
         }
         else if (type == (int)GiftData.SpeedAttack)
         {

@@ -258,6 +258,9 @@ public class GameplayTests
         Assert.False(game.giftBox.activeSelf);
         game.gift(game.giftBox, (int)GiftData.SpeedAttack);
         Assert.Equal(60, key(12));
+        for (int i = 0; i < 12; i++) game.addCard(0);
+        game.gift(game.giftBox, (int)GiftData.Level);
+        Assert.Equal("No free place for a card!", UIController.instance.noticationText.text);
 
         Enemy e = enemy(0, 100);
         setKey(19, 1);

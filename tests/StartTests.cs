@@ -54,8 +54,10 @@ public class StartTests
         TextWriter old = Console.Out;
         StringWriter w = new StringWriter();
         Console.SetOut(w);
-        try { Program.run("show"); } finally { Console.SetOut(old); }
+        try { Program.run("send Services PurchaseProduct coins_1000"); Program.run("show"); } finally { Console.SetOut(old); }
         Assert.Contains("UIController/topCenter/2/0: 150", w.ToString());
+        Assert.Contains("[store] coins_1000 not paid", w.ToString());
+        Assert.True(Program.run("send ShopPanel/Frame/HeroPage SetActive false") && !Host.Find("ShopPanel/Frame/HeroPage").activeSelf);
         PlayerPrefs.SetInt("quit-test", 7);
         Assert.False(Program.run("quit"));
         TestGame.start(true);
@@ -75,9 +77,16 @@ public class StartTests
         // The counters' blank objects start shown, without text.
         List<string> c = new List<string> { "" }, s = new List<string> { "" };
         List<Vector2> path = new List<Vector2>();
-        for (int i = 0; i < 90; i++)
+        int shown = 0;
+        for (int i = 0; i < 120; i++)
         {
             Host.Step();
+            // Shown again in the frame in which its flight ends: it flies again and is free after.
+            if (path.Count > 0 && !coin.gameObject.activeSelf && shown++ == 0)
+            {
+                coin.gameObject.SetActive(true);
+                game.openCoinFly(Vector2.zero);
+            }
             if (fx.coinEffect.activeSelf && c.Last() != coins.text) c.Add(coins.text);
             if (fx.scoreEffect.activeSelf && s.Last() != score.text) s.Add(score.text);
             if (coin.gameObject.activeSelf || path.Count > 0) path.Add(coin.position);
@@ -87,7 +96,7 @@ public class StartTests
         Assert.Equal(new[] { "", "0", "8", "16", "24", "32", "40", "48" }, s);
         Assert.False(fx.coinEffect.activeSelf || fx.scoreEffect.activeSelf);
         Assert.Equal(new Vector2(2, 3), path[0]);   // shown where it died
-        Assert.Contains((Vector2)UIController.instance.transformTopCenter.GetChild(2).position, path);   // the counter
+        Assert.Contains(path, p => Vector2.Distance(p, UIController.instance.transformTopCenter.GetChild(2).position) < 0.5f);   // near the counter
         Assert.False(coin.gameObject.activeSelf);
         Assert.Equal(Vector3.zero, coin.localPosition);
     }
