@@ -319,7 +319,8 @@ public class GameplayController : MonoBehaviour
         string s;
         if (type == (int)GiftData.Level)
         {
-            s = addCard(levelBuy()) ? "You get a hero card!" : UIController.instance.noticationText.text;
+            // On a full board addCard's own notice stands.
+            s = addCard(levelBuy()) ? "You get a hero card!" : null;
         }
         else if (type == (int)GiftData.SpeedAttack)
         {
@@ -342,7 +343,10 @@ public class GameplayController : MonoBehaviour
             addSeconds(16);
             s = "Heroes 20% off for 60 s!";
         }
-        UIController.instance.setNotication(s, 2);
+        if (s != null)
+        {
+            UIController.instance.setNotication(s, 2);
+        }
         box.SetActive(false);
         resetGift();
     }
