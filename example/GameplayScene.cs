@@ -11,19 +11,13 @@ public static class GameplayScene
 {
     public static void registerResources()
     {
-        GameObject[] list(string path, string name, int n, System.Action<GameObject, int> make)
+        // Resources are named from 1, as PrefapList sorts them.
+        void list(string path, string name, int n, System.Action<GameObject, int> make)
         {
-            GameObject[] items = Enumerable.Range(0, n).Select(i =>
-            {
-                GameObject g = Host.Prefab(name + (i + 1));
-                make(g, i);
-                return g;
-            }).ToArray();
-            foreach (GameObject g in items)
+            foreach (GameObject g in prefabs(name, n, make, 1))
             {
                 Host.RegisterResource(path, g);
             }
-            return items;
         }
         list("Prefaps/Cards", "Card", 15, (g, i) => card(g, i));
         list("Prefaps/Heros", "Hero", 15, (g, i) => g.AddComponent<Hero>());
@@ -88,12 +82,12 @@ public static class GameplayScene
         return g;
     }
 
-    static GameObject[] prefabs(string name, int n, System.Action<GameObject> make)
+    static GameObject[] prefabs(string name, int n, System.Action<GameObject, int> make, int first = 0)
     {
         return Enumerable.Range(0, n).Select(i =>
         {
-            GameObject g = Host.Prefab(name + i);
-            make(g);
+            GameObject g = Host.Prefab(name + (first + i));
+            make(g, i);
             return g;
         }).ToArray();
     }
@@ -113,15 +107,11 @@ public static class GameplayScene
         sound.backgroundMusic = new AudioClip { name = "backgroundMusic" };
 
         PrefapList prefap = child(null, "PrefapList").AddComponent<PrefapList>();
-        prefap.cardVipListPrefaps = prefabs("CardVip", 3, g => card(g, 100));
-        prefap.heroVipListPrefaps = prefabs("HeroVip", 3, g => g.AddComponent<Hero>());
-        prefap.bulletVipListPrefaps = prefabs("BulletVip", 3, bullet);
-        prefap.boomEffect = prefabs("BoomEffect", 2, g => { });
-        prefap.effect = prefabs("LvUpEffect", 1, g => { });
-        for (int i = 0; i < 3; i++)
-        {
-            prefap.cardVipListPrefaps[i].GetComponent<Card>().level = 100 + i;
-        }
+        prefap.cardVipListPrefaps = prefabs("CardVip", 3, (g, i) => card(g, 100 + i));
+        prefap.heroVipListPrefaps = prefabs("HeroVip", 3, (g, i) => g.AddComponent<Hero>());
+        prefap.bulletVipListPrefaps = prefabs("BulletVip", 3, (g, i) => bullet(g));
+        prefap.boomEffect = prefabs("BoomEffect", 2, (g, i) => { });
+        prefap.effect = prefabs("LvUpEffect", 1, (g, i) => { });
 
         Spin spin = child(null, "Spin").AddComponent<Spin>();
         spin.roll = child(spin.gameObject, "Roll").transform;
