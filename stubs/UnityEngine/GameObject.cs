@@ -34,12 +34,7 @@ namespace UnityEngine
             else if (was) Host.Deactivate(this);
         }
 
-        public T GetComponent<T>()
-        {
-            foreach (Component c in components)
-                if (c is T t) return t;
-            return IsUI(typeof(T)) ? (T)(object)Add(typeof(T)) : default;
-        }
+        public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
         public Component GetComponent(Type type)
         {
