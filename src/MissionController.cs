@@ -42,11 +42,11 @@ public class MissionController : MonoBehaviour
         {
             Destroy(gameObject);
         }
-        for (int i = 0; i < SimpleJSON.JSONNode.Parse(dailyJson).Count; i++)
+        for (int i = 0, n = SimpleJSON.JSONNode.Parse(dailyJson).Count; i < n; i++)
         {
             dailyMission.Add(new DailyMission().convertDailyMission(dailyJson, i));
         }
-        for (int i = 0; i < SimpleJSON.JSONNode.Parse(groupJson).Count; i++)
+        for (int i = 0, n = SimpleJSON.JSONNode.Parse(groupJson).Count; i < n; i++)
         {
             List<GroupMission> list = new GroupMission().convertGroupMission(groupJson, i);
             groupMission[int.Parse(list[0].iD)] = list;
