@@ -1,10 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class DataTests
 {
-    static int key(int i) => SaveGame.instance.getKey(StaticVar.keySaveGame[i], 0);
     static string text(Transform t) => t.GetComponent<UnityEngine.UI.Text>().text;
     // The sound effects' source, then the music's.
     static AudioSource[] sources() => Object.FindObjectsOfType<AudioSource>().Where(a => a.gameObject == SoundController.instance.gameObject).ToArray();

@@ -1,14 +1,13 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class GameplayTests
 {
     static GameplayController game => GameplayController.instance;
     static Vector2 point(int i) => game.transformCardPoint.GetChild(i).position;
     static readonly Vector2 fight = new Vector2(-4.5f, 0.5f);
-    static int key(int i) => SaveGame.instance.getKey(StaticVar.keySaveGame[i], 0);
-    static void setKey(int i, int v) => SaveGame.instance.setKey(v, StaticVar.keySaveGame[i]);
 
     static Card card(int point) =>
         game.transformCardList.Cast<Transform>().Select(t => t.GetComponent<Card>()).FirstOrDefault(c => c && c.name == point);

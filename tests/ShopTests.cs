@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class ShopTests
 {
@@ -9,8 +10,6 @@ public class ShopTests
     static ShopController shop => ShopController.instance;
     static UIController ui => UIController.instance;
     static Spin wheel => Object.FindObjectsOfType<Spin>()[0];
-    static int key(int i) => SaveGame.instance.getKey(StaticVar.keySaveGame[i], 0);
-    static void setKey(int i, int v) => SaveGame.instance.setKey(v, StaticVar.keySaveGame[i]);
     static Transform at(Transform t, params int[] p) => p.Aggregate(t, (x, i) => x.GetChild(i));
     static Transform page => ui.transformShop.GetChild(0);
     // Tabs (ball, diamond, item), then the three scroll views.

@@ -30,6 +30,11 @@ public static class TestGame
         Host.Run(0.1f);
     }
 
+    // Saved values by their index in StaticVar.keySaveGame.
+    public static int key(int i) => SaveGame.instance.getKey(StaticVar.keySaveGame[i], 0);
+
+    public static void setKey(int i, int v) => SaveGame.instance.setKey(v, StaticVar.keySaveGame[i]);
+
     /// <summary>
     /// A touch dragged from one world point to another, a frame each step, as the example's down/move/up do.
     /// </summary>
