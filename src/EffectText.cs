@@ -22,6 +22,8 @@ public class EffectText : MonoBehaviour
     public Transform transformExpEffectPlus;
     public Transform transformSkillPointEffectPlus;
     public Transform transformDiamondEffectPlus;
+
+    Coroutine coinCount, scoreCount;
     /// <summary>
     /// A duplicate is destroyed, but loadTransform still runs on it during this Awake.
     /// </summary>
@@ -55,18 +57,17 @@ public class EffectText : MonoBehaviour
     /// <summary>
     /// The counter moves from the old value toward the new one in jumpStep steps every 0.05 s and
     /// hides when less than one step remains, so the last shown value can fall short of coinNew.
-    /// jumpStep must be positive or the loop never ends. StopCoroutine by name does not stop a
-    /// routine started with an IEnumerator, so an earlier count can keep running.
+    /// jumpStep must be positive or the loop never ends. A new count stops the earlier one.
     /// </summary>
     public void effectCoinCount(int coinOld, int coinNew, int jumpStep)
     {
-        StopCoroutine("effectCoinCountIEnumerator");
+        if (coinCount != null) StopCoroutine(coinCount);
         coinEffectPlus.SetActive(false);
         transformCoinEffectPlus.GetChild(0).GetComponent<Text>().text = "+" + (coinNew - coinOld);
         coinEffectPlus.SetActive(true);
         transformCoinEffect.GetChild(0).GetComponent<Text>().text = coinOld + "";
         coinEffect.SetActive(true);
-        StartCoroutine(effectCoinCountIEnumerator(coinOld, coinNew, jumpStep));
+        coinCount = StartCoroutine(effectCoinCountIEnumerator(coinOld, coinNew, jumpStep));
     }
     private IEnumerator effectCoinCountIEnumerator(int coinOld, int coinNew, int jumpStep)
     {
@@ -75,7 +76,7 @@ public class EffectText : MonoBehaviour
         {
             coinOld += jumpStep;
             transformCoinEffect.GetChild(0).GetComponent<Text>().text = coinOld + "";
-            StartCoroutine(effectCoinCountIEnumerator(coinOld, coinNew, jumpStep));
+            coinCount = StartCoroutine(effectCoinCountIEnumerator(coinOld, coinNew, jumpStep));
         }
         else
         {
@@ -85,13 +86,13 @@ public class EffectText : MonoBehaviour
 
     public void effectScoreCount(int coinOld, int coinNew, int jumpStep)
     {
-        StopCoroutine("effectScoreCountIEnumerator");
+        if (scoreCount != null) StopCoroutine(scoreCount);
         scoreEffectPlus.SetActive(false);
         transformScoreEffectPlus.GetChild(0).GetComponent<Text>().text = "+" + (coinNew - coinOld);
         scoreEffectPlus.SetActive(true);
         transformScoreEffect.GetChild(0).GetComponent<Text>().text = coinOld + "";
         scoreEffect.SetActive(true);
-        StartCoroutine(effectScoreCountIEnumerator(coinOld, coinNew, jumpStep));
+        scoreCount = StartCoroutine(effectScoreCountIEnumerator(coinOld, coinNew, jumpStep));
     }
     private IEnumerator effectScoreCountIEnumerator(int coinOld, int coinNew, int jumpStep)
     {
@@ -100,7 +101,7 @@ public class EffectText : MonoBehaviour
         {
             coinOld += jumpStep;
             transformScoreEffect.GetChild(0).GetComponent<Text>().text = coinOld + "";
-            StartCoroutine(effectScoreCountIEnumerator(coinOld, coinNew, jumpStep));
+            scoreCount = StartCoroutine(effectScoreCountIEnumerator(coinOld, coinNew, jumpStep));
         }
         else
         {

@@ -23,6 +23,7 @@ public class Enemy : MonoBehaviour
     private Image bloodUI;
     private Animator anim;
     private float coefficientSpeed;
+    private Coroutine slowing;
     /// <summary>
     /// defaultPos is read from the body here, so it is the spawn position, not the position at any
     /// later time.
@@ -216,15 +217,14 @@ public class Enemy : MonoBehaviour
     }
     /// <summary>
     /// A new slow only replaces the current one if it is at least as strong, meaning its factor is
-    /// no higher. StopCoroutine by name does not stop a routine started with an IEnumerator, so the
-    /// earlier timer keeps running.
+    /// no higher, and it stops the earlier timer.
     /// </summary>
     public void slowDown(float f, float time)
     {
         if(coefficientSpeed>=f)
         {
-            StopCoroutine("slowDownIEnumerator");
-        StartCoroutine(slowDownIEnumerator(f, time));
+            if (slowing != null) StopCoroutine(slowing);
+        slowing = StartCoroutine(slowDownIEnumerator(f, time));
 
         }
     }

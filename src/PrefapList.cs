@@ -53,9 +53,9 @@ public class PrefapList : MonoBehaviour
     {
         // OrderBy is stable, so sorting by length after name puts numbered names in natural order:
         // Card1, Card2, Card10, not Card1, Card10, Card2. Array indices follow that order.
-        cardListPrefaps = Resources.LoadAll<GameObject>("Prefaps\\Cards").OrderBy(go => go.name).OrderBy(go => go.name.Length).ToArray();
-        heroListPrefaps = Resources.LoadAll<GameObject>("Prefaps\\Heros").OrderBy(go => go.name).OrderBy(go => go.name.Length).ToArray();
-        bulletListPrefaps = Resources.LoadAll<GameObject>("Prefaps\\Bullets").OrderBy(go => go.name).OrderBy(go => go.name.Length).ToArray();
-        enemyListPrefaps = Resources.LoadAll<GameObject>("Prefaps\\Enemies").OrderBy(go => go.name).OrderBy(go => go.name.Length).ToArray();
+        cardListPrefaps = Resources.LoadAll<GameObject>("Prefaps/Cards").OrderBy(go => go.name).OrderBy(go => go.name.Length).ToArray();
+        heroListPrefaps = Resources.LoadAll<GameObject>("Prefaps/Heros").OrderBy(go => go.name).OrderBy(go => go.name.Length).ToArray();
+        bulletListPrefaps = Resources.LoadAll<GameObject>("Prefaps/Bullets").OrderBy(go => go.name).OrderBy(go => go.name.Length).ToArray();
+        enemyListPrefaps = Resources.LoadAll<GameObject>("Prefaps/Enemies").OrderBy(go => go.name).OrderBy(go => go.name.Length).ToArray();
     }
 }

@@ -290,7 +290,7 @@ public class UIController : MonoBehaviour
 
 		transformBottomRight.GetChild(0).GetChild(1).GetChild(0).GetComponent<Text>().text = i + "";
 		transformBottomRight.GetChild(0).GetChild(1).GetComponent<Image>().sprite =
-			Resources.LoadAll<Sprite>("Sprites\\Heros\\heroCoinBuy")[j];
+			Resources.LoadAll<Sprite>("Sprites/Heros/heroCoinBuy")[j];
 	}
 
 	public void setTicket()
@@ -435,9 +435,9 @@ public class UIController : MonoBehaviour
 		transformShop.GetChild(0).GetChild(6).gameObject.SetActive(false); // 2scroll
 		shopPanel.SetActive(true);
 		popupScale(transformShop.GetChild(0).gameObject);
-		// s must parse as a float. The scrollbar is set after the panel is activated and its popup
-		// has started.
-		transformShop.GetChild(0).GetChild(5).GetChild(1).GetComponent<Scrollbar>().value = float.Parse(s);
+		// s must parse as a float, written with a dot whatever the device's culture. The scrollbar
+		// is set after the panel is activated and its popup has started.
+		transformShop.GetChild(0).GetChild(5).GetChild(1).GetComponent<Scrollbar>().value = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public void openShopDiamond()

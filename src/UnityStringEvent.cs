@@ -4,6 +4,7 @@ using UnityEngine.Events;
 /// A concrete subclass, because Unity serializes only non-generic UnityEvent types. It lets the
 /// purchase result be wired up in the Inspector.
 /// </summary>
+[System.Serializable]
 public class UnityStringEvent : UnityEvent<string>
 {
 }

@@ -54,6 +54,11 @@ namespace GoogleMobileAds.Api
         {
             Debug.Log("[ads] admob banner " + adUnitId);
         }
+
+        public void Destroy()
+        {
+            Debug.Log("[ads] admob banner removed " + adUnitId);
+        }
     }
 
     public class InterstitialAd
@@ -83,6 +88,12 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Debug.Log("[ads] admob interstitial " + adUnitId);
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+        }
+
+        public void Destroy()
+        {
+            loaded = false;
+            OnAdClosed = null;
         }
     }
 

@@ -43,6 +43,12 @@ namespace SimpleJSON
             }
         }
 
+        public bool HasKey(string key)
+        {
+            JsonElement value;
+            return element.ValueKind == JsonValueKind.Object && element.TryGetProperty(key, out value);
+        }
+
         public int Count
         {
             get

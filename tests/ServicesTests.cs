@@ -56,7 +56,11 @@ public class ServicesTests
     public void RewardedFallsBackFromUnityToAdmobAndInterstitialStartsWithAdmob()
     {
         TestGame.start();
-        string s = log(() => { for (int i = 0; i < 3; i++) Assert.True(BridgeController.instance.ShowRewardedAd(new UnityEvent(), null)); });
+        int closed = 0;
+        UnityEvent close = new UnityEvent();
+        close.AddListener(() => closed++);
+        string s = log(() => { for (int i = 0; i < 3; i++) Assert.True(BridgeController.instance.ShowRewardedAd(new UnityEvent(), close)); });
+        Assert.Equal(3, closed);   // Unity's finished video closes too, as AdMob's do
         Assert.Matches("unity rewardedVideo[^\\[]*\\[ads\\] admob rewarded[^\\[]*\\[ads\\] admob rewarded", s);
         ads.SetTimeShowAds(0);
         Assert.Contains("[ads] admob interstitial", log(() => Assert.True(ads.ShowIntersitial(null))));
@@ -85,18 +89,20 @@ public class ServicesTests
         Assert.False(BridgeController.instance.ShowRewardedAd(new UnityEvent(), null));
         ShopController.instance.ads(0);
         Assert.Equal(d, diamonds);
-        // Missing keys: pacing 0 (none) and Mediation, AdMob's alone, which shows but reports false.
-        for (int i = 0; i < 2; i++)
-            Assert.Contains("[ads] admob interstitial", log(() => Assert.False(ads.ShowIntersitial(null))));
+        // Missing keys: the pacing stays 60 s, and Mediation is AdMob's alone.
+        Assert.False(ads.ShowIntersitial(null));
+        Host.Run(60);
+        Assert.Contains("[ads] admob interstitial", log(() => Assert.True(ads.ShowIntersitial(null))));
+        Assert.False(ads.ShowIntersitial(null));
         Assert.Contains("[ads] admob banner", log(() => ads.ShowBanner()));
     }
 
     [Fact]
-    public void MediationShowsTheAdButReportsFalse()
+    public void MediationReportsTheAdItShows()
     {
         startWithAdsConfig("{\"rewarded\":\"ANY\"}");
         int d = diamonds;
-        Assert.False(BridgeController.instance.ShowRewardedAd(new UnityEvent(), null));
+        Assert.True(BridgeController.instance.ShowRewardedAd(new UnityEvent(), null));
         ShopController.instance.ads(0);
         Assert.Equal(d + 15, diamonds);
     }

@@ -219,7 +219,7 @@ namespace UnityEngine
             return resources.Where(r => r.asset is T && (r.path == p || r.path.StartsWith(p + "/"))).Select(r => (T)r.asset).ToArray();
         }
 
-        static string Normalise(string path) => path.Replace('\\', '/').Trim('/');
+        static string Normalise(string path) => path.Trim('/');
 
         static bool Runs(MonoBehaviour b) => !b.destroyed && b.awoken && b.enabled && b.gameObject.activeInHierarchy;
 

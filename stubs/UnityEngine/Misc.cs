@@ -120,15 +120,21 @@ namespace UnityEngine
         public WWW(string url)
         {
             text = "";
+            error = "Cannot connect to destination host";
             string root = Environment.GetEnvironmentVariable("WWW_ROOT");
             if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) return;
             string path = uri.IsFile ? uri.LocalPath
                 : string.IsNullOrEmpty(root) || (uri.Scheme != "http" && uri.Scheme != "https") ? null
                 : Path.Combine(root, uri.Host, Uri.UnescapeDataString(uri.AbsolutePath.TrimStart('/')));
-            if (path != null && File.Exists(path)) text = File.ReadAllText(path);
+            if (path != null && File.Exists(path))
+            {
+                text = File.ReadAllText(path);
+                error = null;
+            }
         }
 
         public string text { get; }
+        public string error { get; }
         public bool isDone => true;
 
         public void Dispose()

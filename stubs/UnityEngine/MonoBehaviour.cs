@@ -23,17 +23,6 @@ namespace UnityEngine
             return c;
         }
 
-        // Stops only coroutines started by name, and this stand-in starts none that way (nor does the game).
-        public void StopCoroutine(string methodName)
-        {
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Host.coroutines.ToArray())
-                if (c.owner == this && c.stack.ToArray()[c.stack.Count - 1] == routine) c.Stop();
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             routine?.Stop();

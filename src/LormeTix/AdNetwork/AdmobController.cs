@@ -103,11 +103,15 @@ namespace LormeTix.AdNetwork
         }
 
         /// <summary>
-        /// Each call creates a new BannerView and overwrites the reference. Any earlier view is not
-        /// destroyed here.
+        /// Each call creates a new BannerView and overwrites the reference. Any earlier view is
+        /// destroyed first.
         /// </summary>
         private void AdmobRequestBanner()
         {
+            if (this.bannerView != null)
+            {
+                this.bannerView.Destroy();
+            }
             this.bannerView = new BannerView(bannerID, AdSize.SmartBanner, AdPosition.Bottom);
 
             AdRequest request = new AdRequest.Builder().Build();
@@ -130,11 +134,12 @@ namespace LormeTix.AdNetwork
         }
 
         /// <summary>
-        /// The next ad is requested before the caller is notified. This way the following
-        /// ShowIntersitial call has a load already under way.
+        /// The closed ad is destroyed and the next one requested before the caller is notified.
+        /// This way the following ShowIntersitial call has a load already under way.
         /// </summary>
         private void InterstitialAd_OnAdClosed(object sender, System.EventArgs e)
         {
+            this.interstitialAd.Destroy();
             AdmobRequestInterstitial();
             if (this.onIntersitialClose != null)
             {

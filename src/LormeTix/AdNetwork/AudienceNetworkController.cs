@@ -4,8 +4,8 @@ using UnityEngine.Events;
 namespace LormeTix.AdNetwork
 {
     /// <summary>
-    /// The ready flags are set only by the SDK's load callbacks and cleared on close. They are the
-    /// only readiness test the Show methods use.
+    /// The ready flags are set only by the SDK's load callbacks and cleared on close (the banner's
+    /// when a new banner is made). They are the only readiness test the Show methods use.
     /// </summary>
     public class AudienceNetworkController : MonoBehaviour, IAdNetwork
     {
@@ -91,6 +91,7 @@ namespace LormeTix.AdNetwork
             {
                 this.bannerAdFAN.Dispose();
             }
+            isFANBannerLoaded = false;
             bannerAdFAN = new AudienceNetwork.AdView(FANBanner, AudienceNetwork.AdSize.BANNER_HEIGHT_50);
             bannerAdFAN.Register(gameObject);
 
@@ -134,8 +135,7 @@ namespace LormeTix.AdNetwork
         }
 
         /// <summary>
-        /// Returns false until the first banner load finishes. The flag is never cleared, so it
-        /// stays true for later banners as well.
+        /// Returns false until the current banner's load finishes.
         /// </summary>
         public bool ShowBanner()
         {

@@ -38,8 +38,8 @@ namespace LormeTix.AdNetwork
                     {
                         switch (result)
                         {
-                            // Finished and Skipped both count as a close. On Failed the close
-                            // event is not invoked, so a caller waiting on it is never resumed.
+                            // Finished, Skipped and Failed all count as a close, so a caller
+                            // waiting on it is always resumed.
                             case ShowResult.Finished:
                                 if (onIntersitialClose != null)
                                 {
@@ -54,6 +54,10 @@ namespace LormeTix.AdNetwork
                                 break;
                             case ShowResult.Failed:
                                 Debug.LogError("The ad failed to be shown.");
+                                if (onIntersitialClose != null)
+                                {
+                                    onIntersitialClose.Invoke();
+                                }
                                 break;
                         }
                     }
@@ -77,15 +81,18 @@ namespace LormeTix.AdNetwork
                 {
                     resultCallback = result =>
                     {
-                        // Unlike the other networks, Finished fires only the completion event and
-                        // Skipped fires only the close event. A caller waiting on close after a
-                        // reward will not receive it here.
+                        // As on the other networks, Finished fires the completion event and then
+                        // the close event; Skipped and Failed fire only the close event.
                         switch (result)
                         {
                             case ShowResult.Finished:
                                 if (this.onRewardedComplete != null)
                                 {
                                     this.onRewardedComplete.Invoke();
+                                }
+                                if (this.onRewardClose != null)
+                                {
+                                    this.onRewardClose.Invoke();
                                 }
                                 break;
                             case ShowResult.Skipped:
@@ -96,6 +103,10 @@ namespace LormeTix.AdNetwork
                                 break;
                             case ShowResult.Failed:
                                 Debug.LogError("The ad failed to be shown.");
+                                if (this.onRewardClose != null)
+                                {
+                                    this.onRewardClose.Invoke();
+                                }
                                 break;
                         }
                     }

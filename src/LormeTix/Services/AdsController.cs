@@ -100,9 +100,9 @@ namespace LormeTix.Services
                     this.bannerAdType = this.GetType(node["banner"].Value);
                     this.interAdType = this.GetType(node["intersitial"].Value);
                     this.rewardAdType = this.GetType(node["rewarded"].Value);
-                    // AsInt gives 0 when a key is missing, and a pacing of 0 turns interstitial
+                    // A missing key keeps the current pacing; a pacing of 0 turns interstitial
                     // pacing off.
-                    this.timeShowAds = node["timeIntersitialDefault"].AsInt;
+                    if (node.HasKey("timeIntersitialDefault")) this.timeShowAds = node["timeIntersitialDefault"].AsInt;
                     this.timeShowAdsPurchase = node["timeIntersitialPurchase"].AsInt;
                     this.OpenAdsOnAwake = node["firstTime"].AsInt;    //Open Ads when first time open game
                 }
@@ -178,12 +178,12 @@ namespace LormeTix.Services
             {
                 switch (this.interAdType)
                 {
-                    // This branch never returns true, even when the ad shows.
                     case AdType.Mediation:
                         {
                             if (Admob.ShowIntersitial(onClosed))
                             {
                                 lastTimeShowAds = Time.time;
+                                return true;
                             }
                         }
                         break;
@@ -259,7 +259,6 @@ namespace LormeTix.Services
 
         /// <summary>
         /// Rewarded ads skip the pacing check, but a successful one resets the interstitial timer.
-        /// Mediation returns false even when the ad shows.
         /// </summary>
         public bool ShowRewarded(UnityEvent onCompletedEvent, UnityEvent onClosed)
         {
@@ -267,7 +266,11 @@ namespace LormeTix.Services
             {
                 case AdType.Mediation:
                     {
-                        Admob.ShowRewarded(onCompletedEvent, onClosed);
+                        if (Admob.ShowRewarded(onCompletedEvent, onClosed))
+                        {
+                            lastTimeShowAds = Time.time;
+                            return true;
+                        }
                     }
                     break;
                 case AdType.Admob:
@@ -354,7 +357,8 @@ namespace LormeTix.Services
                 {
                     yield return www;
                     // The null check runs after isDone has already been read, so it adds nothing.
-                    if (www.isDone && www != null)
+                    // A failed request's body is no config.
+                    if (www.isDone && www != null && string.IsNullOrEmpty(www.error))
                     {
                         callback(www);
                     }

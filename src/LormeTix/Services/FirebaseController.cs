@@ -23,6 +23,12 @@ namespace LormeTix.Services
             FetchData();
         }
 
+        void OnDestroy()
+        {
+            FirebaseMessaging.TokenReceived -= OnTokenReceived;
+            FirebaseMessaging.MessageReceived -= OnMessageReceived;
+        }
+
         // This function is called when the registration token is received from FCM.
         public void OnTokenReceived(object sender, TokenReceivedEventArgs token)
         {
