@@ -54,11 +54,7 @@ namespace LormeTix.AdNetwork
                                 break;
                             case ShowResult.Failed:
                                 Debug.LogError("The ad failed to be shown.");
-                                if (onIntersitialClose != null)
-                                {
-                                    onIntersitialClose.Invoke();
-                                }
-                                break;
+                                goto case ShowResult.Skipped;
                         }
                     }
                 };
@@ -103,11 +99,7 @@ namespace LormeTix.AdNetwork
                                 break;
                             case ShowResult.Failed:
                                 Debug.LogError("The ad failed to be shown.");
-                                if (this.onRewardClose != null)
-                                {
-                                    this.onRewardClose.Invoke();
-                                }
-                                break;
+                                goto case ShowResult.Skipped;
                         }
                     }
                 };
