@@ -62,13 +62,13 @@ public class Enemy : MonoBehaviour
     }
     public void changeBlood(int i)
     {
-        StartCoroutine(dlayChaneBlood(i));
+        StartCoroutine(delayChangeBlood(i));
     }
     /// <summary>
     /// Damage lands 0.05 s after the hit. Several hits in that window each subtract, and the isDie
     /// check makes sure rewards and die() run only once.
     /// </summary>
-    private IEnumerator dlayChaneBlood(int i)
+    private IEnumerator delayChangeBlood(int i)
     {
         yield return new WaitForSeconds(0.05f);
         blood -= i;
@@ -247,12 +247,12 @@ public class Enemy : MonoBehaviour
 
     public void destroy()
     {
-        StartCoroutine(dlayDestroy());
+        StartCoroutine(delayDestroy());
     }
     /// <summary>
     /// The 3 s delay gives the death animation time to play before the object is destroyed.
     /// </summary>
-    private IEnumerator dlayDestroy()
+    private IEnumerator delayDestroy()
     {
         GetComponent<BoxCollider2D>().enabled = false;
         yield return new WaitForSeconds(3);

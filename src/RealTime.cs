@@ -58,20 +58,20 @@ public class RealTime : MonoBehaviour
     private string convertSecondToMinute(int second)
     {
         int time = second % 60;
-        int hours = second / 60;
-        string h;
-        if (hours > 0)
+        int minute = second / 60;
+        string m;
+        if (minute > 0)
         {
-            h = hours + "";
+            m = minute + "";
         }
-        else { h = "00"; }
+        else { m = "00"; }
         string t;
         if (time > 0)
         {
-            t = (time) + "";
+            t = time + "";
         }
         else { t = "00"; }
-        return h + ":" + t;
+        return m + ":" + t;
     }
     /// <summary>
     /// Called about once a second, so each saved boost counter loses one per second while play is
@@ -132,21 +132,21 @@ public class RealTime : MonoBehaviour
             GameplayController.instance.coefficientPlusCoin = 1;
         }
         itemTime[2]=plusCoinSpeed;
-        int dicountCost=SaveGame.instance.getKey(StaticVar.keySaveGame[16], 0);
-        if (dicountCost > 0)
+        int discountCost=SaveGame.instance.getKey(StaticVar.keySaveGame[16], 0);
+        if (discountCost > 0)
         {
             GameplayController.instance.coefficientCostHero = 0.8f;
             if(GameplayController.instance!=null&&GameplayController.instance.play)
             {
-                dicountCost--;
+                discountCost--;
             }
-            SaveGame.instance.setKey(dicountCost, StaticVar.keySaveGame[16]);
+            SaveGame.instance.setKey(discountCost, StaticVar.keySaveGame[16]);
         }
         else
         {
             GameplayController.instance.coefficientCostHero = 1;
         }
-        itemTime[3]=dicountCost;
+        itemTime[3]=discountCost;
         // Stored as text split on '_'; the count is the second field.
         string  coefficientTime=SaveGame.instance.getKey(StaticVar.keySaveGame[17]);
         if (coefficientTime.Length>0)

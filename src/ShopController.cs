@@ -51,7 +51,7 @@ public class ShopController : MonoBehaviour
     {
         int coin = GameplayController.instance.coin;
         Transform trHero = heroPanel.transform.GetChild(0);
-        int max1 = GameplayController.instance.cardMax;
+        int cardMax = GameplayController.instance.cardMax;
         for (int i = 0; i < trHero.childCount; i++)
         {
             // Price is base × (coefficient − VIP coefficient), rounded. Example: base 100 with
@@ -59,40 +59,40 @@ public class ShopController : MonoBehaviour
             int cost = Mathf.RoundToInt(StaticVar.costHero[i] * (GameplayController.instance.coefficientCostHero - GameplayController.instance.coefficientCostHeroVip));
             trHero.GetChild(i).GetChild(1).GetChild(0).GetChild(0).GetComponent<Text>().text = cost.ToString();
             trHero.GetChild(i).GetChild(2).GetChild(0).GetChild(0).GetComponent<Text>().text = cost.ToString();
-            if (max1 < 12)
+            if (cardMax < 12)
             {
                 // Child 4 of the card is hidden once cardMax reaches the slot index.
-                if (max1 >= i)
+                if (cardMax >= i)
                     trHero.GetChild(i).GetChild(0).GetChild(4).gameObject.SetActive(false);
                 else
                     trHero.GetChild(i).GetChild(0).GetChild(4).gameObject.SetActive(true);
                 // Child 2 blocks buying. It is hidden only when the hero is affordable and the
                 // slot is at least 3 below cardMax. Example: cardMax 8 allows slots 0 to 5.
-                if (cost <= coin && max1 - 3 >= i)
+                if (cost <= coin && cardMax - 3 >= i)
                     trHero.GetChild(i).GetChild(2).gameObject.SetActive(false);
                 else
                     trHero.GetChild(i).GetChild(2).gameObject.SetActive(true);
             }
             else if (i < 12)
             {
-                if (max1 >= i)
+                if (cardMax >= i)
                     trHero.GetChild(i).GetChild(0).GetChild(4).gameObject.SetActive(false);
                 else
                     trHero.GetChild(i).GetChild(0).GetChild(4).gameObject.SetActive(true);
-                if (cost <= coin && max1 - 3 >= i)
+                if (cost <= coin && cardMax - 3 >= i)
                     trHero.GetChild(i).GetChild(2).gameObject.SetActive(false);
                 else
                     trHero.GetChild(i).GetChild(2).gameObject.SetActive(true);
             }
             else
             {
-                if (max1 >= i)
+                if (cardMax >= i)
                     trHero.GetChild(i).GetChild(0).GetChild(4).gameObject.SetActive(false);
                 else
                     trHero.GetChild(i).GetChild(0).GetChild(4).gameObject.SetActive(true);
                 // From slot 12 up, once cardMax is 12 or more, buying instead needs cardMax to be
                 // at least the slot index and at least 14.
-                if (cost <= coin && max1 >= i && max1 >= 14)
+                if (cost <= coin && cardMax >= i && cardMax >= 14)
                     trHero.GetChild(i).GetChild(2).gameObject.SetActive(false);
                 else
                     trHero.GetChild(i).GetChild(2).gameObject.SetActive(true);
@@ -134,19 +134,19 @@ public class ShopController : MonoBehaviour
 
     public void loadItem()
     {
-        int tower = SaveGame.instance.getKey(StaticVar.keySaveGame[1], 0);
-        int max = SaveGame.instance.getKey(StaticVar.keySaveGame[24], 0);
+        int diamond = SaveGame.instance.getKey(StaticVar.keySaveGame[1], 0);
+        int skillPoint = SaveGame.instance.getKey(StaticVar.keySaveGame[24], 0);
         Transform trItem = itemPanel.transform.GetChild(0);
         for (int i = 0; i < 3; i++)
         {
             // Upgrade price in skill points is saved level / 3 + 1 with integer division, so level
             // 7 costs 3. buyItem uses the same formula.
-            int level = SaveGame.instance.getKey(StaticVar.keySaveGame[20 + i], 0) / 3 + 1;
-            trItem.GetChild(i).GetChild(1).GetChild(0).GetChild(0).GetComponent<Text>().text = level.ToString();
-            trItem.GetChild(i).GetChild(2).GetChild(0).GetChild(0).GetComponent<Text>().text = level.ToString();
+            int cost = SaveGame.instance.getKey(StaticVar.keySaveGame[20 + i], 0) / 3 + 1;
+            trItem.GetChild(i).GetChild(1).GetChild(0).GetChild(0).GetComponent<Text>().text = cost.ToString();
+            trItem.GetChild(i).GetChild(2).GetChild(0).GetChild(0).GetComponent<Text>().text = cost.ToString();
             // This label shows the raw saved level, not the price.
             trItem.GetChild(i).GetChild(0).GetChild(2).GetChild(0).GetChild(0).GetComponent<Text>().text = "Level: " + SaveGame.instance.getKey(StaticVar.keySaveGame[20 + i], 0);
-            if (max >= level)
+            if (skillPoint >= cost)
             {
                 trItem.GetChild(i).GetChild(2).gameObject.SetActive(false);
             }
@@ -162,7 +162,7 @@ public class ShopController : MonoBehaviour
             int cost = StaticVar.costItem[i - 3];
             trItem.GetChild(i).GetChild(1).GetChild(0).GetChild(0).GetComponent<Text>().text = cost.ToString();
             trItem.GetChild(i).GetChild(2).GetChild(0).GetChild(0).GetComponent<Text>().text = cost.ToString();
-            if (cost <= tower)
+            if (cost <= diamond)
             {
                 trItem.GetChild(i).GetChild(2).gameObject.SetActive(false);
             }
@@ -339,7 +339,7 @@ public class ShopController : MonoBehaviour
             {
                 Debug.Log("meo meo");
             });
-        bool a = LormeTix.Bridge.BridgeController.instance.ShowRewardedAd(event1, null);
+        LormeTix.Bridge.BridgeController.instance.ShowRewardedAd(event1, null);
     }
     public void ads(int i)
     {

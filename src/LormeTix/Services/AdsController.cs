@@ -97,9 +97,9 @@ namespace LormeTix.Services
 
                     JSONNode node = JSONNode.Parse(result);
 
-                    this.bannerAdType = this.GetType(node["banner"].Value);
-                    this.interAdType = this.GetType(node["intersitial"].Value);
-                    this.rewardAdType = this.GetType(node["rewarded"].Value);
+                    this.bannerAdType = this.GetAdType(node["banner"].Value);
+                    this.interAdType = this.GetAdType(node["intersitial"].Value);
+                    this.rewardAdType = this.GetAdType(node["rewarded"].Value);
                     // A missing key keeps the current pacing; a pacing of 0 turns interstitial
                     // pacing off.
                     if (node.HasKey("timeIntersitialDefault")) this.timeShowAds = node["timeIntersitialDefault"].AsInt;
@@ -117,7 +117,7 @@ namespace LormeTix.Services
         /// The match is exact and case-sensitive. A missing key gives an empty Value, which maps to
         /// Mediation.
         /// </summary>
-        AdType GetType(string input)
+        AdType GetAdType(string input)
         {
             if (input.Equals("ADMOB"))
             {
