@@ -53,9 +53,7 @@ public class Boom : MonoBehaviour
   float cs = Vector2.right.x * Mathf.Cos(delta) - Vector2.right.y * Mathf.Sin(delta);
   float sn = Vector2.right.x * Mathf.Sin(delta) + Vector2.right.y * Mathf.Cos(delta);
 
-  Vector2 rotated = new Vector2(cs * 1, sn * 1);
-
-  return rotated;
+  return new Vector2(cs, sn);
 }
 
     public void destroy()

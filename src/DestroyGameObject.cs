@@ -30,8 +30,6 @@ public class DestroyGameObject : MonoBehaviour
     }
     public void whiteLight()
     {
-        GameObject gameObject=this.gameObject.transform.parent.gameObject;
-        LvUpEffect lvUpEffect = gameObject.GetComponent<LvUpEffect>();
         GameplayController.instance.disableLvUpCenter(GameplayController.instance.newHeroPanel, 1f);
     }
 }

@@ -58,8 +58,6 @@ public class DontDestroyOnload : MonoBehaviour
     }
     public static List<HeroData> getHero()
     {
-        SimpleJSON.JSONNode jsonNode = SimpleJSON.JSONNode.Parse(StaticVar.hero);
-
         List<HeroData> list = new List<HeroData>();
         for (int i = 0; i < 15; i++)
         {

@@ -204,8 +204,6 @@ public class Joystick : MonoBehaviour
     /// </summary>
     public GameObject rayCast(Vector3 vec,string tag,string name)
     {
-        Collider2D[] hitCollider = new Collider2D[0];
-        hitCollider = Physics2D.OverlapCircleAll(vec, 50);
         RaycastHit2D[] hit = Physics2D.RaycastAll(vec, new Vector2(0, 0), 1000);
         for (int i = 0; i < hit.Length; i++)
         {
@@ -222,8 +220,6 @@ public class Joystick : MonoBehaviour
     /// </summary>
     public GameObject rayCast(Vector3 vec,float distance)
     {
-        Collider2D[] hitCollider = new Collider2D[0];
-        hitCollider = Physics2D.OverlapCircleAll(vec, 50);
         RaycastHit2D[] hit = Physics2D.CircleCastAll(vec,distance, new Vector2(0, 0));
         for (int i = 0; i < hit.Length; i++)
         {

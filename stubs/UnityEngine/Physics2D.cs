@@ -91,11 +91,6 @@ namespace UnityEngine
             return Circle(origin, radius, layerMask).Select(h => new RaycastHit2D { collider = h.box, point = h.point }).ToArray();
         }
 
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = -1)
-        {
-            return Circle(point, radius, layerMask).Select(h => (Collider2D)h.box).ToArray();
-        }
-
         static IEnumerable<BoxCollider2D> Boxes(int layerMask) =>
             Host.colliders.OfType<BoxCollider2D>().Where(c => c.Usable && (layerMask & (1 << c.gameObject.layer)) != 0).ToList();
 
