@@ -84,24 +84,24 @@ public class EffectText : MonoBehaviour
         }
     }
 
-    public void effectScoreCount(int coinOld, int coinNew, int jumpStep)
+    public void effectScoreCount(int scoreOld, int scoreNew, int jumpStep)
     {
         if (scoreCount != null) StopCoroutine(scoreCount);
         scoreEffectPlus.SetActive(false);
-        transformScoreEffectPlus.GetChild(0).GetComponent<Text>().text = "+" + (coinNew - coinOld);
+        transformScoreEffectPlus.GetChild(0).GetComponent<Text>().text = "+" + (scoreNew - scoreOld);
         scoreEffectPlus.SetActive(true);
-        transformScoreEffect.GetChild(0).GetComponent<Text>().text = coinOld + "";
+        transformScoreEffect.GetChild(0).GetComponent<Text>().text = scoreOld + "";
         scoreEffect.SetActive(true);
-        scoreCount = StartCoroutine(effectScoreCountIEnumerator(coinOld, coinNew, jumpStep));
+        scoreCount = StartCoroutine(effectScoreCountIEnumerator(scoreOld, scoreNew, jumpStep));
     }
-    private IEnumerator effectScoreCountIEnumerator(int coinOld, int coinNew, int jumpStep)
+    private IEnumerator effectScoreCountIEnumerator(int scoreOld, int scoreNew, int jumpStep)
     {
         yield return new WaitForSeconds(0.05f);
-        if (coinNew - coinOld >= jumpStep)
+        if (scoreNew - scoreOld >= jumpStep)
         {
-            coinOld += jumpStep;
-            transformScoreEffect.GetChild(0).GetComponent<Text>().text = coinOld + "";
-            scoreCount = StartCoroutine(effectScoreCountIEnumerator(coinOld, coinNew, jumpStep));
+            scoreOld += jumpStep;
+            transformScoreEffect.GetChild(0).GetComponent<Text>().text = scoreOld + "";
+            scoreCount = StartCoroutine(effectScoreCountIEnumerator(scoreOld, scoreNew, jumpStep));
         }
         else
         {
