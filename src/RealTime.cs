@@ -36,9 +36,8 @@ public class RealTime : MonoBehaviour
         {
 
             DateTime dateTime = DateTime.Now;
-            // Ticks are 100 ns, so dividing by 10,000,000 gives whole seconds since 1970 in local
-            // time.
-            seconds = (int)((dateTime.Ticks - new DateTime(1970, 1, 1).Ticks) / 10000000);
+            // Whole seconds since 1970 in local time.
+            seconds = (int)((dateTime.Ticks - new DateTime(1970, 1, 1).Ticks) / TimeSpan.TicksPerSecond);
             minutes = seconds / 60;
             string format = "dd:MM:yyyy";
             date = dateTime.ToString(format);

@@ -338,13 +338,11 @@ namespace LormeTix.Services
 
         private void LoadAdsConfig(string url, System.Action<string> callback)
         {
-            string result = string.Empty;
             StartCoroutine(loadFileFromURL(url, (WWW www) =>
             {
-                result = www.text;
                 if (callback != null)
                 {
-                    callback.Invoke(result);
+                    callback.Invoke(www.text);
                 }
             }));
         }
