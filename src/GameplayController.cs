@@ -149,6 +149,10 @@ public class GameplayController : MonoBehaviour
         return Mathf.Max(0, cardMax - 3);
     }
 
+    /// <summary>
+    /// Price is base × (coefficient − VIP coefficient), rounded. Example: base 100 with
+    /// coefficients 1.0 and 0.2 gives 80.
+    /// </summary>
     public int costHero(int i)
     {
         return Mathf.RoundToInt(StaticVar.costHero[i] * (coefficientCostHero - coefficientCostHeroVip));

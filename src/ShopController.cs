@@ -54,9 +54,8 @@ public class ShopController : MonoBehaviour
         int cardMax = GameplayController.instance.cardMax;
         for (int i = 0; i < trHero.childCount; i++)
         {
-            // Price is base × (coefficient − VIP coefficient), rounded. Example: base 100 with
-            // coefficients 1.0 and 0.2 gives 80. buyHero must use the same formula.
-            int cost = Mathf.RoundToInt(StaticVar.costHero[i] * (GameplayController.instance.coefficientCostHero - GameplayController.instance.coefficientCostHeroVip));
+            // The same price as buyHero takes.
+            int cost = GameplayController.instance.costHero(i);
             trHero.GetChild(i).GetChild(1).GetChild(0).GetChild(0).GetComponent<Text>().text = cost.ToString();
             trHero.GetChild(i).GetChild(2).GetChild(0).GetChild(0).GetComponent<Text>().text = cost.ToString();
             if (cardMax < 12)
@@ -119,7 +118,7 @@ public class ShopController : MonoBehaviour
     }
     public void buyHero(int i)
     {
-        int cost = Mathf.RoundToInt(StaticVar.costHero[i] * (GameplayController.instance.coefficientCostHero - GameplayController.instance.coefficientCostHeroVip));
+        int cost = GameplayController.instance.costHero(i);
         // Coin is checked first but taken only after addCard succeeds, so a refused card costs
         // nothing.
         if (GameplayController.instance.checkCoin(cost))
